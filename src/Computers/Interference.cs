@@ -1,0 +1,57 @@
+using Microsoft.Xna.Framework;
+using Ralvero.Common;
+
+namespace PewEngine.Computers
+{
+    /// <summary>
+    /// A mutable struct, so Update changes only the copy it is called on; a copy taken out of a
+    /// collection will not count down.
+    /// </summary>
+    public struct Interference : IContextUpdatable
+    {
+        Vector2 position;
+        int lifeTime;
+        bool enabled;
+
+        public bool Enabled { get { return this.enabled;}}
+
+        int range;
+
+        public Interference(Vector2 position, int range, int lifeTime)
+        {
+            this.enabled = true;
+
+            this.position = position;
+
+            this.range = range;
+
+            this.lifeTime = lifeTime;
+        }
+
+        public void Update(UpdateContext context)
+        {
+            // Milliseconds holds only the millisecond part of the elapsed time, so a frame of one
+            // second or longer subtracts little or nothing.
+            this.lifeTime -= context.GameTime.ElapsedGameTime.Milliseconds;
+
+            // The effect stays enabled while lifetime is exactly zero and is disabled only once it
+            // goes below zero.
+            if (lifeTime < 0)
+            {
+                this.enabled = false;
+            }
+        }
+
+        public bool IsInRange(Vector2 position)
+        {
+            // The squared distance is compared with range as given, so a range of 100 reaches only
+            // 10 units.
+            if ((this.position - position).LengthSquared() <= this.range)
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PewEngine.Projectiles
+{
+	/// <summary>
+	/// Which protective layer a hit applies to.
+	/// </summary>
+	public enum Damage
+	{
+		Shields,
+		Hull,
+		ShieldsAndHull
+	}
+}
