@@ -1,4 +1,4 @@
-using Aarebrot.Common;
+using Ralvero.Common;
 using Microsoft.Xna.Framework;
 
 namespace PewEngine

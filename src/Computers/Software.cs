@@ -20,6 +20,9 @@ namespace PewEngine.Computers
 
         public int TechLevel { get; set; }
 
+        [ContentSerializerIgnore]
+        public ISprite Sprite { get; set; }
+
         /// <summary>
         /// Runtime state is excluded from content serialization, so loaded software starts with
         /// default values until a constructor sets them.

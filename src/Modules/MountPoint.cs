@@ -1,6 +1,6 @@
 using System;
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using PewEngine.Ships;

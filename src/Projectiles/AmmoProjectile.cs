@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework.Content;
 
 namespace PewEngine.Projectiles

@@ -1,5 +1,5 @@
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using PewEngine.Modules.Weapons;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using PewEngine.Computers;
@@ -14,7 +14,7 @@ using PewEngine.Modules.Weapons;
 using PewEngine.Projectiles;
 using PewEngine.Universe;
 using PewEngine.Universe.Economy;
-using Rectangle = Aarebrot.Common.Rectangle;
+using Rectangle = Microsoft.Xna.Framework.Rectangle;
 
 namespace PewEngine.Ships
 {

@@ -245,7 +245,7 @@ namespace PewEngine.Universe
         private void CalculateAndSetPopulation()
         {
             //Unclaimed space.
-            if (this.Parent.System.Faction == Civilization.Faction.Unclaimed)
+            if (this.Parent.System.Faction == Faction.None)
             {
                 return;
             }

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Aarebrot.Common;
-using Aarebrot.Common.Asset;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework;
 using PewEngine.Projectiles;
 

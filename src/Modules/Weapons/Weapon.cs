@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Aarebrot.Common;
+using Ralvero.Common;
 using PewEngine.Projectiles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Aarebrot.Common.Asset;
+using Ralvero.Common.Asset;
 using PewEngine.Modules.Equipment;
 
 namespace PewEngine.Modules.Weapons

@@ -4,7 +4,6 @@ using Ralvero.Common.Asset;
 using Microsoft.Xna.Framework.Graphics;
 using PewEngine.Ships;
 using Microsoft.Xna.Framework.Content;
-using PewEngine.Ships.Behaviors;
 
 namespace PewEngine.Universe.Economy
 {
