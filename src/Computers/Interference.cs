@@ -44,9 +44,8 @@ namespace PewEngine.Computers
 
         public bool IsInRange(Vector2 position)
         {
-            // The squared distance is compared with range as given, so a range of 100 reaches only
-            // 10 units.
-            if ((this.position - position).LengthSquared() <= this.range)
+            // Squared distance against squared range, so no square root is taken.
+            if ((this.position - position).LengthSquared() <= this.range * this.range)
             {
                 return true;
             }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework.Content;
 using PewEngine.Ships;
 using PewEngine.Computers;
@@ -20,6 +21,10 @@ namespace PewEngine.Projectiles
 
         public override void Update(Ralvero.Common.UpdateContext context)
         {
+            // The launching ship's scanner picks the target.
+            if (this.ParentWeapon != null)
+                Scanner = this.ParentWeapon.ParentMount.ParentShip.Computer.GetInstalledSoftwareOfType<Scanner>().FirstOrDefault();
+
             // A target is only looked up while none is held, so an existing target is never
             // swapped for a closer ship.
             if (this.target == null && this.ReTargets)

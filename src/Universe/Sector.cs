@@ -197,9 +197,8 @@ namespace PewEngine.Universe
 		public StarSystem GetSystem(int index)
 		{
 			int starCount = StarCount();
-			// Valid indices are 0 to starCount - 1; an index equal to starCount still passes this
-			// check.
-			if (index > starCount)
+			// Valid indices are 0 to starCount - 1.
+			if (index >= starCount)
 			{
 				throw new IndexOutOfRangeException("There's no star system with that index in this sector!");
 			}

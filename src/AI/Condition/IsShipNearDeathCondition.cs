@@ -6,8 +6,8 @@ namespace PewEngine.AI.Condition
     using Ralvero.Common.AI;
 
     /// <summary>
-    /// Condition meant to report that remaining hull has fallen below a fraction, hullLimit, with a
-    /// default of 0.2.
+    /// Succeeds when remaining hull has fallen below a fraction, hullLimit, of the maximum hull,
+    /// with a default of 0.2.
     /// </summary>
     public class IsShipNearDeathCondition : LeafNode
     {
@@ -32,7 +32,7 @@ namespace PewEngine.AI.Condition
 
         public override void Execute(UpdateContext context)
         {
-            if (this.parent.HullRemaining < this.parent.HullRemaining * this.hullLimit)
+            if (this.parent.HullRemaining < this.parent.HullMax * this.hullLimit)
             {
                 this.Status = NodeState.Success;
 

@@ -11,7 +11,7 @@ namespace PewEngine.Modules.Equipment
 {
     /// <summary>
     /// Countermeasure that, when activated, destroys every enabled guided missile within Range of
-    /// its own position, then waits CoolDown milliseconds before it can fire again.
+    /// its ship, then waits CoolDown milliseconds before it can fire again.
     /// </summary>
     public class ElectronicCounterMeasure : PoweredEquipment
     {
@@ -58,7 +58,7 @@ namespace PewEngine.Modules.Equipment
                                                                                                                                             Range >
                                                                                                                                             Vector2.DistanceSquared(
                                                                                                                                                 m.Position,
-                                                                                                                                                Position)));
+                                                                                                                                                ParentMount.ParentShip.Position)));
 
                     // Missiles are collected first and destroyed afterwards, so destroying one
                     // does not disturb the search.
