@@ -2,6 +2,8 @@ using System.Linq;
 using Microsoft.Xna.Framework.Content;
 using PewEngine.Ships;
 using PewEngine.Computers;
+using Ralvero.Common;
+using Ralvero.Common.Asset;
 
 namespace PewEngine.Projectiles
 {
@@ -33,6 +35,20 @@ namespace PewEngine.Projectiles
             // The target is chosen before the base update, so a newly found ship is steered toward
             // in the same frame.
             base.Update(context);
+        }
+
+        /// <summary>
+        /// Copies keep this type, so a pool filled from this template holds advanced missiles.
+        /// </summary>
+        public override object Clone()
+        {
+            var clone = (AdvancedActiveMissile)this.MemberwiseClone();
+            clone.originalMaxSpeed = this.MaxSpeed;
+            clone.Sprites = this.Sprites.Clone() as Asset<Sprite>;
+            clone.Sound = this.Sound.Clone() as Asset<Sound>;
+            clone.ExplosionCluster = this.ExplosionCluster.Clone() as ActorCluster;
+            clone.TrailCluster = this.TrailCluster.Clone() as ActorCluster;
+            return clone;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace PewEngine.Tests
         {
             return new T
             {
-                Name = name, Sprites = Sprite(4), Sound = Sound(), Damage = 30, Lifetime = 5000, MaxSpeed = 10,
+                Name = name, Sprites = Sprite(4), Sound = Sound(), Damage = 30, DamageType = Damage.ShieldsAndHull, Lifetime = 5000, MaxSpeed = 10,
                 ThrusterPower = 100, Mass = 10, RotationSpeed = 0.5f, ArmingDelay = 100,
                 ExplosionCluster = Explosion(), TrailCluster = new ActorCluster(), Price = 50
             };
