@@ -45,10 +45,7 @@ namespace PewEngine.Tests
             World.NewShip("Victim", new Vector2(10000, -3200));
             dying.HullRemaining = 10;
             var looter = Pirate("Looter", new Vector2(0, -10000));
-            var container = level.CargoContainerPool.GetFirstAvailableActor<CargoContainer>();
-            container.Position = new Vector2(300, -10000);
-            container.Goods = World.Ore;
-            container.Enabled = true;
+            World.Container(level, new Vector2(300, -10000), World.Ore);
 
             for (int i = 0; i < 45; i++)
             {

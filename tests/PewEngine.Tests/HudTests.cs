@@ -27,8 +27,8 @@ namespace PewEngine.Tests
             var player = Human(World.NewShip("Player", new Vector2(3000, 0)));
             var near = World.NewShip("Near", new Vector2(3000, -1000));
             World.NewShip("Far", new Vector2(3000, 3000));
-            var container = Container(level, new Vector2(3500, 0));
-            Container(level, new Vector2(3000, 4000));
+            var container = World.Container(level, new Vector2(3500, 0), World.Ore);
+            World.Container(level, new Vector2(3000, 4000), World.Ore);
             var missile = level.ProjectilePool.GetFirstAvailableActor<GuidedMissile>();
             missile.Position = new Vector2(2000, 0);
             missile.Enabled = true;
@@ -60,7 +60,7 @@ namespace PewEngine.Tests
             var level = World.NewLevel(World.Laser(), World.Missile<AdvancedActiveMissile>("AAM"));
             var player = Human(World.NewShip("Player", new Vector2(0, 30000)));
             var other = World.NewShip("Other", new Vector2(0, 25000));
-            Container(level, new Vector2(5000, 30000));
+            World.Container(level, new Vector2(5000, 30000), World.Ore);
             var missile = level.ProjectilePool.GetFirstAvailableActor<GuidedMissile>();
             missile.Position = new Vector2(-5000, 30000);
             missile.Enabled = true;
@@ -151,7 +151,7 @@ namespace PewEngine.Tests
             var player = Human(World.NewShip("Player", planet.Position - new Vector2(200, 0)));
             var pirate = World.NewShip("Pirate", player.Position - new Vector2(200, 100));
             pirate.Computer.InstallSoftware(Aid(false));
-            Container(level, player.Position + new Vector2(0, 100));
+            World.Container(level, player.Position + new Vector2(0, 100), World.Ore);
             player.Computer.GetInstalledSoftwareOfType<Scanner>()[0].Visible = false;
             player.Computer.InstallSoftware(Aid(false));
 
@@ -189,16 +189,6 @@ namespace PewEngine.Tests
         {
             ship.AttachHumanController(new List<KeyBinding>());
             return ship;
-        }
-
-        private static CargoContainer Container(Level level, Vector2 position)
-        {
-            var container = level.CargoContainerPool.GetFirstAvailableActor<CargoContainer>();
-            container.Position = position;
-            container.Goods = World.Ore;
-            container.Enabled = true;
-            container.Visible = true;
-            return container;
         }
 
         private static MissileWarningSystem Warning(Ship ship)

@@ -25,7 +25,7 @@ namespace PewEngine.Tests
             Assert.Equal(new[] { second }, level.ShipPool.GetEnabledActors<Ship>());
 
             second.Velocity = new Vector2(0, -5);
-            var container = Container(level, new Vector2(100, -200));
+            var container = World.Container(level, new Vector2(100, -200), World.Ore);
             container.Velocity = new Vector2(0, 2);
             var laser = level.ProjectilePool.GetFirstAvailableActor<Projectile>();
             laser.Position = new Vector2(-100, -150);
@@ -52,9 +52,9 @@ namespace PewEngine.Tests
         {
             var level = World.NewLevel();
             var ship = World.NewShip("Ship", new Vector2(0, -3000));
-            var corner = Container(level, new Vector2(30, 30));
-            var grazing = Container(level, new Vector2(0, 34));
-            Container(level, ship.Position).Enabled = false;
+            var corner = World.Container(level, new Vector2(30, 30), World.Ore);
+            var grazing = World.Container(level, new Vector2(0, 34), World.Ore);
+            World.Container(level, ship.Position, World.Ore).Enabled = false;
 
             level.Update(World.Tick());
 
@@ -89,15 +89,6 @@ namespace PewEngine.Tests
             level.ShipPool.RemoveActorFromPool(ship);
             level.SetPlayerShip(ship);
             return ship;
-        }
-
-        private static CargoContainer Container(Level level, Vector2 position)
-        {
-            var container = level.CargoContainerPool.GetFirstAvailableActor<CargoContainer>();
-            container.Position = position;
-            container.Goods = World.Ore;
-            container.Enabled = container.Visible = true;
-            return container;
         }
 
         private static UpdateContext At(int hours)

@@ -32,7 +32,7 @@ namespace PewEngine.Tests
             Assert.Equal(1, ship.GetGoodsCargoAmount(World.Ore));
             Assert.Equal(0, ship.GetGoodsCargoAmount(World.Grain));
 
-            var container = Container(level, ship.Position + new Vector2(18, 0), World.Ore);
+            var container = World.Container(level, ship.Position + new Vector2(18, 0), World.Ore);
             level.Update(World.Tick());
             Assert.Equal(2, ship.GetGoodsCargoAmount(World.Ore));
             Assert.False(container.Enabled);
@@ -53,8 +53,8 @@ namespace PewEngine.Tests
             full.LoadCargo(World.Grain);
             var bayless = World.NewShip("Bayless", new Vector2(0, -2000));
             bayless.HasCargoBay = false;
-            var left = Container(level, full.Position, World.Grain);
-            var ignored = Container(level, bayless.Position, World.Grain);
+            var left = World.Container(level, full.Position, World.Grain);
+            var ignored = World.Container(level, bayless.Position, World.Grain);
 
             level.Update(World.Tick());
 
@@ -158,15 +158,6 @@ namespace PewEngine.Tests
 
             Assert.Equal(new[] { old }, store.Weapons);
             Assert.Same(ship, gun.ParentMount.ParentShip);
-        }
-
-        private static CargoContainer Container(Level level, Vector2 position, Goods goods)
-        {
-            var container = level.CargoContainerPool.GetFirstAvailableActor<CargoContainer>();
-            container.Position = position;
-            container.Goods = goods;
-            container.Enabled = true;
-            return container;
         }
 
         private static void Run(Level level, int updates, params Keys[] keys)

@@ -125,6 +125,18 @@ namespace PewEngine.Tests
             }
         }
 
+        /// <summary>
+        /// A container from the level's pool, floating with the goods at the position.
+        /// </summary>
+        public static CargoContainer Container(Level level, Vector2 position, Goods goods)
+        {
+            var container = level.CargoContainerPool.GetFirstAvailableActor<CargoContainer>();
+            container.Position = position;
+            container.Goods = goods;
+            container.Enabled = container.Visible = true;
+            return container;
+        }
+
         public static Weapon Gun()
         {
             return new Weapon
