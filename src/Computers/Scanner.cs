@@ -23,7 +23,8 @@ namespace PewEngine.Computers
         public Asset<Sprite> MapDot { get; set; }
 
         /// <summary>
-        /// Each entry holds the squared minimap offset used for "closest" queries, the seen
+        /// Each entry holds the squared offset from the parent ship in minimap units, used for
+        /// "closest" queries and taken before the minimap's own position is added, the seen
         /// (possibly scrambled) position, and the object itself.
         /// </summary>
         private List<ScannerObjectPositions> shipsInRange;
@@ -170,12 +171,12 @@ namespace PewEngine.Computers
                     // 2500 units away lands 50 units from the minimap centre. Below 100 it is 0
                     // and the division by zero gives infinite or NaN positions.
                     var relPos = (shipPosition - ParentComputer.ParentShip.Position) / (Range / 100);
-                    relPos += Minimap.AssetContainer.Position;
-                    shipDotPositions.Add(relPos);
                     // The ship is accepted on its true distance, but the stored distance is taken
                     // from the scrambled position, so jamming can change which ship counts as
                     // closest.
                     shipsInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), shipPosition, ship));
+                    relPos += Minimap.AssetContainer.Position;
+                    shipDotPositions.Add(relPos);
                 }
             }
         }
@@ -195,9 +196,9 @@ namespace PewEngine.Computers
                     // per planet.
                     var planetPosition = CheckForJamming() ? ScramblePosition(planet.Position) : planet.Position;
                     var relPos = (planetPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    planetsInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), planetPosition, planet));
                     relPos += Minimap.AssetContainer.Position;
                     planetDotPositions.Add(relPos);
-                    planetsInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), planetPosition, planet));
                 }
             }
         }
@@ -215,9 +216,9 @@ namespace PewEngine.Computers
                 {
                     var containerPosition = CheckForJamming() ? ScramblePosition(container.Position) : container.Position;
                     var relPos = (containerPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    containersInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), containerPosition, container));
                     relPos += Minimap.AssetContainer.Position;
                     containerDotPositions.Add(relPos);
-                    containersInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), containerPosition, container));
                 }
             }
         }
@@ -235,9 +236,9 @@ namespace PewEngine.Computers
                 {
                     var missilePosition = CheckForJamming() ? ScramblePosition(missile.Position) : missile.Position;
                     var relPos = (missilePosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    missilesInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), missilePosition, missile));
                     relPos += Minimap.AssetContainer.Position;
                     missileDotPositions.Add(relPos);
-                    missilesInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), missilePosition, missile));
                 }
             }
         }
@@ -301,8 +302,8 @@ namespace PewEngine.Computers
                 }
             }
 
-            // Distance is the squared minimap offset, which orders the same way as world distance
-            // when no jamming is on.
+            // Distance is the squared offset from the parent ship in minimap units, which orders
+            // the same way as world distance when no jamming is on.
             return ships.First().Object as Ship;
         }
 

@@ -84,8 +84,10 @@ namespace PewEngine.Projectiles
         public override void Reset()
         {
             base.Reset();
-            // Disarming on reset means a reused missile has to wait out its arming delay again.
+            // Disarming on reset means a reused missile has to wait out its arming delay again,
+            // and it keeps no target from its last flight.
             isArmed = false;
+            target = null;
         }
     }
 }

@@ -804,6 +804,9 @@ namespace PewEngine.Ships
             #region base copy
 
             target.Name = Name;
+            target.Description = Description;
+            target.TechLevel = TechLevel;
+            target.CrewRequirement = CrewRequirement;
             target.Enabled = Enabled;
             target.Visible = Visible;
             target.Position = Position;

@@ -47,7 +47,8 @@ namespace PewEngine.Universe
 		public void SellWeapon(Weapon weapon)
 		{ //we need to unbind the parent mount first
 			// The weapon must be detached from its ship mount before the store holds it.
-			weapon.ParentMount = null;
+			if (weapon.ParentMount != null)
+				weapon.ParentMount.UninstallModule();
 			Weapons.Add(weapon);
 		}
 	}

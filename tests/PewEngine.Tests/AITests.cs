@@ -46,6 +46,8 @@ namespace PewEngine.Tests
             dying.HullRemaining = 10;
             var looter = Pirate("Looter", new Vector2(0, -10000));
             World.Container(level, new Vector2(300, -10000), World.Ore);
+            var blind = Pirate("Blind", new Vector2(-10000, 10000));
+            blind.Computer.GetInstalledSoftware().ToList().ForEach(blind.Computer.UninstallSoftware);
 
             for (int i = 0; i < 45; i++)
             {

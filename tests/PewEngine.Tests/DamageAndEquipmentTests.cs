@@ -146,6 +146,8 @@ namespace PewEngine.Tests
 
             Assert.Equal(0, ship.GetActiveModules<Engine>()[0].Heat.Temperature);
             Assert.Equal(20, ship.Temperature, 3);
+            // Recharged to 100, less 0.2 for cooling, 5 for the shot, then 1 more and less 0.1.
+            Assert.Equal(95.7, ship.GetActiveModules<Generator>()[0].PowerAvailable, 3);
         }
 
         [Fact]

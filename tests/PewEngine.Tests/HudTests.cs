@@ -26,7 +26,7 @@ namespace PewEngine.Tests
             var level = World.NewLevel(World.Laser(), World.Missile<AdvancedActiveMissile>("AAM"));
             var player = Human(World.NewShip("Player", new Vector2(3000, 0)));
             var near = World.NewShip("Near", new Vector2(3000, -1000));
-            World.NewShip("Far", new Vector2(3000, 3000));
+            World.NewShip("Far", new Vector2(1500, 0));
             var container = World.Container(level, new Vector2(3500, 0), World.Ore);
             World.Container(level, new Vector2(3000, 4000), World.Ore);
             var missile = level.ProjectilePool.GetFirstAvailableActor<GuidedMissile>();

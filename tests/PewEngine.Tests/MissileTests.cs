@@ -69,18 +69,26 @@ namespace PewEngine.Tests
             var level = World.NewLevel(missile);
             var near = World.NewShip("Near", new Vector2(300, -3000));
             var far = World.NewShip("Far", new Vector2(-500, -3000));
-            var launcher = Launch(level, missile, 2);
+            var launcher = Launch(level, missile, 3);
 
             FlyUntil(level, () => near.HullRemaining < 100 || far.HullRemaining < 100);
             Assert.Equal(70, near.HullRemaining);
             Assert.Equal(100, far.HullRemaining);
 
+            // The missile taken from the pool again has forgotten its last target.
+            near.Position = new Vector2(300, 20000);
+            level.Update(World.Tick(500));
+            launcher.FireSecondaryWeapons();
+            FlyUntil(level, () => far.HullRemaining < 100);
+            Assert.Equal(70, far.HullRemaining);
+
+            near.Position = new Vector2(300, -3000);
             level.Update(World.Tick(500));
             launcher.FireSecondaryWeapons();
             Assert.Single(level.ProjectilePool.GetEnabledActors<AdvancedActiveMissile>()).SetTarget(far);
-            FlyUntil(level, () => far.HullRemaining < 100);
+            FlyUntil(level, () => far.HullRemaining < 70);
 
-            Assert.Equal(70, far.HullRemaining);
+            Assert.Equal(40, far.HullRemaining);
             Assert.Equal(70, near.HullRemaining);
         }
 

@@ -91,13 +91,20 @@ namespace PewEngine.Tests
             Assert.Contains("Mass: 100", launcher.StatsAndDescription.ToString());
             Assert.Contains("Rocket", launcher.StatsAndDescription.ToString());
             Assert.Contains("Hull: 100", ship.StatsAndDescription.ToString());
+            var engine = ship.GetActiveModules<Engine>()[0];
+            engine.JumpChargeTime = 2000;
+            Assert.Contains("Jump charge time: 2s", engine.StatsAndDescription.ToString());
         }
 
         [Fact]
         public void CloneIsAnIndependentShipWithTheSameFitting()
         {
             World.NewLevel();
-            var ship = World.NewShip("A", new Vector2(0, -3000), 20);
+            var rocket = World.Missile<InfraRedMissile>("Rocket");
+            var ship = World.NewShip("A", new Vector2(0, -3000), 20, rocket);
+            ship.GetActiveModules<AmmoWeapon>()[0].LoadAmmo(rocket);
+            ship.TechLevel = 3;
+            ship.CrewRequirement = 2;
             ship.MountPoints[5].InstallModule(new ExtensionCargo { Name = "Hold", Capacity = 1, Mass = 30, Sprites = World.Sprite(4) });
             ship.LoadCargo(World.Ore);
             ship.LoadCargo(World.Grain);
@@ -106,6 +113,8 @@ namespace PewEngine.Tests
             var clone = (Ship)ship.Clone();
 
             Assert.Equal(ship.MassTotal, clone.MassTotal);
+            Assert.Equal(ship.StatsAndDescription.ToString(), clone.StatsAndDescription.ToString());
+            Assert.Equal(new[] { 3, 2 }, new[] { clone.TechLevel, clone.CrewRequirement });
             Assert.Equal(3, clone.CargoCapacityTotal);
             Assert.Equal(2, clone.GetGoodsCargoAmount(World.Ore));
             Assert.Equal(new[] { "Scanner", "Dampener" }, clone.Computer.GetInstalledSoftware().Select(s => s.Name));

@@ -152,12 +152,15 @@ namespace PewEngine.Tests
             var mount = ship.MountPoints.First(m => m.Module is Weapon);
             var old = (Weapon)mount.Module;
 
-            mount.UninstallModule();
             store.SellWeapon(old);
+            Assert.False(mount.IsOccupied);
             mount.InstallModule(store.BuyWeapon(gun));
+            var spare = World.Gun();
+            store.SellWeapon(spare);
 
-            Assert.Equal(new[] { old }, store.Weapons);
+            Assert.Equal(new[] { old, spare }, store.Weapons);
             Assert.Same(ship, gun.ParentMount.ParentShip);
+            Assert.Null(old.ParentMount);
         }
 
         private static void Run(Level level, int updates, params Keys[] keys)

@@ -191,7 +191,10 @@ namespace PewEngine.Tests
             Mount(ship, Slot.Equipment, null);
             Mount(ship, Slot.Equipment, null);
 
-            ship.Computer.InstallSoftware(new Scanner { Name = "Scanner", Range = 5000, Minimap = Sprite(64), MapDot = Sprite(2) });
+            var minimap = Sprite(64);
+            // A game puts the minimap in a corner of the screen, not at the origin.
+            minimap.AssetContainer.Position = new Vector2(560, 400);
+            ship.Computer.InstallSoftware(new Scanner { Name = "Scanner", Range = 5000, Minimap = minimap, MapDot = Sprite(2) });
             ship.Computer.InstallSoftware(new InertialDampener { Name = "Dampener" });
             ship.Initialize();
             ship.Location = Home;

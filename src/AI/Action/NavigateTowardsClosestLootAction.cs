@@ -26,7 +26,7 @@ namespace PewEngine.AI.Action
         {
             // Picks the first installed software whose name contains "Scanner"; if none matches,
             // the cast yields null and the ship only thrusts.
-            var scanner = this.parent.Computer.GetInstalledSoftware().DefaultIfEmpty(null).FirstOrDefault(s => s.Name.Contains("Scanner")) as Scanner;
+            var scanner = this.parent.Computer.GetInstalledSoftware().FirstOrDefault(s => s.Name.Contains("Scanner")) as Scanner;
 
             if (scanner != null)
             {

@@ -23,7 +23,7 @@ namespace PewEngine.AI.Action
 
         public override void Execute(UpdateContext context)
         {
-            var scanner = this.parent.Computer.GetInstalledSoftware().DefaultIfEmpty(null).FirstOrDefault(s => s.Name.Contains("Scanner")) as Scanner;
+            var scanner = this.parent.Computer.GetInstalledSoftware().FirstOrDefault(s => s.Name.Contains("Scanner")) as Scanner;
             
             if (scanner != null)
             {

@@ -21,7 +21,7 @@ namespace PewEngine.AI.Condition
 
         public override void Execute(UpdateContext context)
         {
-            var scanner = this.parent.Computer.GetInstalledSoftware().DefaultIfEmpty(null).FirstOrDefault(software => software.Name.Contains("Scanner")) as Scanner;
+            var scanner = this.parent.Computer.GetInstalledSoftware().FirstOrDefault(software => software.Name.Contains("Scanner")) as Scanner;
 
             if (scanner != null)
             {

@@ -33,7 +33,7 @@ namespace PewEngine.Modules.Engines
                 sb.Append(this.Name + Environment.NewLine);
                 sb.Append("Price: " + this.Price + Environment.NewLine);
                 sb.Append("Max thust: " + this.ThrusterPower.ToString("#,##0") + Environment.NewLine);
-                sb.Append("Jump charge time: " + this.JumpChargeTime + "s" + Environment.NewLine);
+                sb.Append("Jump charge time: " + (this.JumpChargeTime / 1000) + "s" + Environment.NewLine);
                 sb.Append("Mass: " + this.MassTotal + Environment.NewLine + Environment.NewLine);
                 sb.Append(this.Description + Environment.NewLine);
                 return sb;

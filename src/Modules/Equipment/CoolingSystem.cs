@@ -43,6 +43,8 @@ namespace PewEngine.Modules.Equipment
 
                 if (generator != null)
                 {
+                    generator.PowerAvailable -= this.PowerRequired * (float)context.GameTime.ElapsedGameTime.TotalSeconds;
+
                     // Cooling per frame: a capacity of 50 over 0.02 s gives 1 unit, split evenly
                     // among the modules.
                     var coolingAmount = this.CoolingCapacity * (float)context.GameTime.ElapsedGameTime.TotalSeconds;

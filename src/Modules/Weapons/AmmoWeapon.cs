@@ -150,8 +150,7 @@ namespace PewEngine.Modules.Weapons
             }
 
             clone.Sound = Sound.Clone() as Asset<Sound>;
-            // The loaded ammo type is not copied, so a clone with rounds has no type set until
-            // ammo is loaded again.
+            clone.loadedAmmoType = loadedAmmoType;
             clone.ammoAmount = ammoAmount;
             clone.AmmoCapacity = AmmoCapacity;
             clone.Heat = Heat.Clone() as HeatSignature;
