@@ -109,6 +109,11 @@ namespace PewEngine.Tests
             ship.LoadCargo(World.Ore);
             ship.LoadCargo(World.Grain);
             ship.LoadCargo(World.Ore);
+            ship.MountPoints[6].InstallModule(new Jammer { Name = "Jammer", Sprites = World.Sprite(4), Sound = World.Sound(), Lifetime = 1000, PowerRequired = 25 });
+            ship.MountPoints.Add(new MountPoint { AllowableType = Slot.Equipment, ParentShip = ship });
+            ship.MountPoints[7].InstallModule(new ElectronicCounterMeasure { Name = "ECM", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 10 });
+            ship.MountPoints.Add(new MountPoint { AllowableType = Slot.Equipment, ParentShip = ship });
+            ship.MountPoints[8].InstallModule(new CoolingSystem<Engine> { Name = "Cooler", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 30 });
 
             var clone = (Ship)ship.Clone();
 
@@ -125,12 +130,24 @@ namespace PewEngine.Tests
                 Assert.DoesNotContain(m.Module, ship.MountPoints.Select(x => x.Module));
             });
 
+            foreach (var fitted in new[] { ship, clone })
+            {
+                fitted.GetActiveModules<Jammer>()[0].Activate();
+                fitted.GetActiveModules<ElectronicCounterMeasure>()[0].Activate();
+                fitted.GetActiveModules<CoolingSystem<Engine>>()[0].Update(World.Tick(100));
+            }
+
+            // Each generator: 100, less 25 for the jammer, 10 for the ECM and 3 for 0.1 s of cooling.
+            Assert.Equal(62, ship.PowerAvailable, 3);
+            Assert.Equal(62, clone.PowerAvailable, 3);
+
             clone.Update(World.Tick(200));
             clone.FirePrimaryWeapons();
             clone.MountPoints[0].UninstallModule();
 
-            Assert.Equal(95, clone.PowerAvailable);
-            Assert.Equal(100, ship.PowerAvailable);
+            // The clone recharges 2, cools for 6 and fires for 5; the original keeps its power.
+            Assert.Equal(53, clone.PowerAvailable, 3);
+            Assert.Equal(62, ship.PowerAvailable, 3);
             Assert.Equal(5000, ship.TotalThrusterPower);
             Assert.Equal(2, ship.GetGoodsCargoAmount(World.Ore));
         }

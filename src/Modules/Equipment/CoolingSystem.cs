@@ -79,6 +79,7 @@ namespace PewEngine.Modules.Equipment
                        ParentMount = this.ParentMount, 
                        Position = this.Position, 
                        Price = this.Price, 
+                       PowerRequired = this.PowerRequired, 
                        Sound = this.Sound.Clone() as Asset<Sound>, 
                        Sprites = this.Sprites.Clone() as Asset<Sprite>, 
                        Visible = this.Visible,

@@ -97,6 +97,7 @@ namespace PewEngine.Modules.Equipment
                        Visible = Visible,
                        cooldownCounter = cooldownCounter,
                        Range = Range,
+                       PowerRequired = PowerRequired,
                        Description = Description
                    };
         }

@@ -96,6 +96,7 @@ namespace PewEngine.Modules.Equipment
                        lifetimeCounter = lifetimeCounter,
                        Range = Range,
                        Lifetime = Lifetime,
+                       PowerRequired = PowerRequired,
                        Description = Description
                    };
         }
