@@ -110,10 +110,8 @@ namespace PewEngine.Tests
             ship.LoadCargo(World.Grain);
             ship.LoadCargo(World.Ore);
             ship.MountPoints[6].InstallModule(new Jammer { Name = "Jammer", Sprites = World.Sprite(4), Sound = World.Sound(), Lifetime = 1000, PowerRequired = 25 });
-            ship.MountPoints.Add(new MountPoint { AllowableType = Slot.Equipment, ParentShip = ship });
-            ship.MountPoints[7].InstallModule(new ElectronicCounterMeasure { Name = "ECM", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 10 });
-            ship.MountPoints.Add(new MountPoint { AllowableType = Slot.Equipment, ParentShip = ship });
-            ship.MountPoints[8].InstallModule(new CoolingSystem<Engine> { Name = "Cooler", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 30 });
+            World.Mount(ship, Slot.Equipment, new ElectronicCounterMeasure { Name = "ECM", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 10 });
+            World.Mount(ship, Slot.Equipment, new CoolingSystem<Engine> { Name = "Cooler", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 30 });
 
             var clone = (Ship)ship.Clone();
 

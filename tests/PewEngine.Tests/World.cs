@@ -202,7 +202,7 @@ namespace PewEngine.Tests
             return ship;
         }
 
-        private static void Mount(Ship ship, Slot slot, Module module)
+        public static void Mount(Ship ship, Slot slot, Module module)
         {
             var mount = new MountPoint { Name = slot.ToString(), AllowableType = slot, ParentShip = ship };
             ship.MountPoints.Add(mount);
