@@ -9,8 +9,8 @@ namespace PewEngine.AI
     public static class AIGenerator
     {
         /// <summary>
-        /// Builds the pirate behaviour tree. The root tries main (fight or loot), then the
-        /// near-death branch, then exploration, in that priority order.
+        /// Builds the pirate behaviour tree. The root tries the near-death branch, then main
+        /// (fight or loot), then exploration, in that priority order.
         /// </summary>
         public static PrioritySelector CreatePirateAI(Ship parentShip)
         {
@@ -80,8 +80,8 @@ namespace PewEngine.AI
             exploreCore.ChildNodes.Add(exploreNearPlanet);
             #endregion
 
-            root.ChildNodes.Add(main);
             root.ChildNodes.Add(lootingAI);
+            root.ChildNodes.Add(main);
             root.ChildNodes.Add(exploreCore);
 
             return root;

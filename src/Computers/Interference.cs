@@ -30,9 +30,7 @@ namespace PewEngine.Computers
 
         public void Update(UpdateContext context)
         {
-            // Milliseconds holds only the millisecond part of the elapsed time, so a frame of one
-            // second or longer subtracts little or nothing.
-            this.lifeTime -= context.GameTime.ElapsedGameTime.Milliseconds;
+            this.lifeTime -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
 
             // The effect stays enabled while lifetime is exactly zero and is disabled only once it
             // goes below zero.

@@ -167,10 +167,9 @@ namespace PewEngine.Computers
                 if (distance < Range * Range && ship != ParentComputer.ParentShip)
                 {
                     var shipPosition = isJammed ? ScramblePosition(ship.Position) : ship.Position;
-                    // Range / 100 is integer division: Range 5000 gives a scale of 50, so a ship
-                    // 2500 units away lands 50 units from the minimap centre. Below 100 it is 0
-                    // and the division by zero gives infinite or NaN positions.
-                    var relPos = (shipPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    // Range 5000 gives a scale of 50, so a ship 2500 units away lands 50 units
+                    // from the minimap centre.
+                    var relPos = (shipPosition - ParentComputer.ParentShip.Position) / (Range / 100f);
                     // The ship is accepted on its true distance, but the stored distance is taken
                     // from the scrambled position, so jamming can change which ship counts as
                     // closest.
@@ -195,7 +194,7 @@ namespace PewEngine.Computers
                     // Each planet calls CheckForJamming again, which sorts every enabled ship once
                     // per planet.
                     var planetPosition = CheckForJamming() ? ScramblePosition(planet.Position) : planet.Position;
-                    var relPos = (planetPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    var relPos = (planetPosition - ParentComputer.ParentShip.Position) / (Range / 100f);
                     planetsInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), planetPosition, planet));
                     relPos += Minimap.AssetContainer.Position;
                     planetDotPositions.Add(relPos);
@@ -215,7 +214,7 @@ namespace PewEngine.Computers
                 if (distance < Range * Range)
                 {
                     var containerPosition = CheckForJamming() ? ScramblePosition(container.Position) : container.Position;
-                    var relPos = (containerPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    var relPos = (containerPosition - ParentComputer.ParentShip.Position) / (Range / 100f);
                     containersInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), containerPosition, container));
                     relPos += Minimap.AssetContainer.Position;
                     containerDotPositions.Add(relPos);
@@ -235,7 +234,7 @@ namespace PewEngine.Computers
                 if (distance < Range * Range)
                 {
                     var missilePosition = CheckForJamming() ? ScramblePosition(missile.Position) : missile.Position;
-                    var relPos = (missilePosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                    var relPos = (missilePosition - ParentComputer.ParentShip.Position) / (Range / 100f);
                     missilesInRange.Add(new ScannerObjectPositions(relPos.LengthSquared(), missilePosition, missile));
                     relPos += Minimap.AssetContainer.Position;
                     missileDotPositions.Add(relPos);
@@ -254,7 +253,7 @@ namespace PewEngine.Computers
             {
                 var starPosition = CheckForJamming() ? ScramblePosition(Galaxy.Level.Scene.Star.Position) : Galaxy.Level.Scene.Star.Position;
 
-                var relPos = (starPosition - ParentComputer.ParentShip.Position) / (Range / 100);
+                var relPos = (starPosition - ParentComputer.ParentShip.Position) / (Range / 100f);
                 relPos += Minimap.AssetContainer.Position;
                 starDotPosition = relPos;
                 starInRange = Galaxy.Level.Scene.Star;
@@ -262,23 +261,21 @@ namespace PewEngine.Computers
         }
 
         /// <summary>
-        /// Only the nearest ship carrying an enabled Jammer is considered; a farther jammer with a
-        /// longer reach is ignored.
+        /// Only the nearest other ship carrying an enabled Jammer is considered; a farther jammer
+        /// with a longer reach is ignored.
         /// </summary>
         private bool CheckForJamming()
         {
             //look for active jammers in range
-            var ship = Galaxy.Level.ShipPool.GetEnabledActors<Ship>().FindAll(ships => ships.MountPoints.Any(mount => mount.IsOccupied && mount.Module is Jammer && mount.Module.Enabled))
+            var ship = Galaxy.Level.ShipPool.GetEnabledActors<Ship>().FindAll(ships => ships != ParentComputer.ParentShip && ships.MountPoints.Any(mount => mount.IsOccupied && mount.Module is Jammer && mount.Module.Enabled))
                                              .OrderBy(ships => Vector2.DistanceSquared(ParentComputer.ParentShip.Position, ships.Position))
                                              .DefaultIfEmpty(null)
                                              .First();
 
             if (ship != null)
             {
-                // Find takes the first Jammer mount even when it is disabled or a different one
-                // from the enabled Jammer that picked this ship, so its Range may not be the
-                // active jammer's.
-                var jammer = ship.MountPoints.Find(x => x.Module is Jammer).Module as Jammer;
+                // The first enabled Jammer is the one that picked this ship.
+                var jammer = ship.MountPoints.Find(x => x.Module is Jammer && x.Module.Enabled).Module as Jammer;
                 if (jammer.Range * jammer.Range > Vector2.DistanceSquared(ParentComputer.ParentShip.Position, ship.Position))
                 {
                     return true;

@@ -112,9 +112,9 @@ namespace PewEngine.Modules
 
             if (installedModule != null)
             {
-                // The cloned module still points to this mount through its own ParentMount, not to
-                // the new one.
+                // The cloned module is re-parented to the new mount.
                 newmp.installedModule = (installedModule as IDeepCloneable).Clone() as Module;
+                newmp.installedModule.ParentMount = newmp;
             }
 
             return newmp;

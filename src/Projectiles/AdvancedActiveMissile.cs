@@ -45,9 +45,9 @@ namespace PewEngine.Projectiles
             var clone = (AdvancedActiveMissile)this.MemberwiseClone();
             clone.originalMaxSpeed = this.MaxSpeed;
             clone.Sprites = this.Sprites.Clone() as Asset<Sprite>;
-            clone.Sound = this.Sound.Clone() as Asset<Sound>;
-            clone.ExplosionCluster = this.ExplosionCluster.Clone() as ActorCluster;
-            clone.TrailCluster = this.TrailCluster.Clone() as ActorCluster;
+            clone.Sound = this.Sound?.Clone() as Asset<Sound>;
+            clone.ExplosionCluster = this.ExplosionCluster?.Clone() as ActorCluster;
+            clone.TrailCluster = this.TrailCluster?.Clone() as ActorCluster;
             return clone;
         }
     }

@@ -69,15 +69,16 @@ namespace PewEngine.Projectiles
             clone.Damage = Damage;
             clone.Lifetime = Lifetime;
             clone.lifetimeDuration = lifetimeDuration;
-            clone.ExplosionCluster = ExplosionCluster.Clone() as ActorCluster;
-            clone.TrailCluster = TrailCluster.Clone() as ActorCluster;
+            clone.ExplosionCluster = ExplosionCluster?.Clone() as ActorCluster;
+            clone.TrailCluster = TrailCluster?.Clone() as ActorCluster;
             clone.TrailInterval = TrailInterval;
             clone.timeSinceLastTrail = timeSinceLastTrail;
-            clone.Sound = Sound.Clone() as Asset<Sound>;
+            clone.Sound = Sound?.Clone() as Asset<Sound>;
             clone.Price = Price;
             clone.DamageType = DamageType;
             clone.Description = Description;
             clone.SoldInGroupsOf = SoldInGroupsOf;
+            clone.TechLevel = TechLevel;
             return clone;
         }
     }

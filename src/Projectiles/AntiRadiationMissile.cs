@@ -39,10 +39,10 @@ namespace PewEngine.Projectiles
             // whichever ship is currently closest.
             if (this.isArmed)
             {
-                // Target the closest ship with a scanner, a jammer or within range,
+                // Target the closest ship with a scanner, a jammer or within range of the missile,
                 // that isn't the ship the missile was launched from.
                 target = Galaxy.Level.ShipPool.GetEnabledActors<Ship>().Where(
-                    x => (x.Computer.GetInstalledSoftwareOfType<Scanner>() != null || x.GetActiveModules<Jammer>() != null || Microsoft.Xna.Framework.Vector2.DistanceSquared(x.Position, ParentWeapon.ParentMount.ParentShip.Position) < this.Range * this.Range) && (ParentWeapon == null || x != ParentWeapon.ParentMount.ParentShip))
+                    x => (x.Computer.GetInstalledSoftwareOfType<Scanner>().Any() || x.GetActiveModules<Jammer>().Any() || Microsoft.Xna.Framework.Vector2.DistanceSquared(x.Position, this.Position) < this.Range * this.Range) && (ParentWeapon == null || x != ParentWeapon.ParentMount.ParentShip))
                     .OrderBy(y => Microsoft.Xna.Framework.Vector2.DistanceSquared(this.Position,y.Position))
                     .DefaultIfEmpty(null).FirstOrDefault();
             }
@@ -76,11 +76,11 @@ namespace PewEngine.Projectiles
                 Damage = this.Damage,
                 Lifetime = this.Lifetime,
                 lifetimeDuration = this.lifetimeDuration,
-                ExplosionCluster = this.ExplosionCluster.Clone() as ActorCluster,
-                TrailCluster = this.TrailCluster.Clone() as ActorCluster,
+                ExplosionCluster = this.ExplosionCluster?.Clone() as ActorCluster,
+                TrailCluster = this.TrailCluster?.Clone() as ActorCluster,
                 TrailInterval = this.TrailInterval,
                 timeSinceLastTrail = this.timeSinceLastTrail,
-                Sound = this.Sound.Clone() as Asset<Sound>,
+                Sound = this.Sound?.Clone() as Asset<Sound>,
                 Price = this.Price,
                 Range = this.Range,
                 isArmed = this.isArmed,
@@ -88,6 +88,7 @@ namespace PewEngine.Projectiles
                 FriendOrFoe = this.FriendOrFoe,
                 Description = this.Description,
                 SoldInGroupsOf = this.SoldInGroupsOf,
+                TechLevel = this.TechLevel,
                 DamageType = this.DamageType,
                 target = this.target
             };

@@ -72,11 +72,11 @@ namespace PewEngine.Projectiles
                 Damage = this.Damage,
                 Lifetime = this.Lifetime,
                 lifetimeDuration = this.lifetimeDuration,
-                ExplosionCluster = this.ExplosionCluster.Clone() as ActorCluster,
-                TrailCluster = this.TrailCluster.Clone() as ActorCluster,
+                ExplosionCluster = this.ExplosionCluster?.Clone() as ActorCluster,
+                TrailCluster = this.TrailCluster?.Clone() as ActorCluster,
                 TrailInterval = this.TrailInterval,
                 timeSinceLastTrail = this.timeSinceLastTrail,
-                Sound = this.Sound.Clone() as Ralvero.Common.Asset.Asset<Ralvero.Common.Asset.Sound>,
+                Sound = this.Sound?.Clone() as Ralvero.Common.Asset.Asset<Ralvero.Common.Asset.Sound>,
                 Price = this.Price,
                 TemperatureThreshold = this.TemperatureThreshold,
                 isArmed = this.isArmed,
@@ -84,6 +84,7 @@ namespace PewEngine.Projectiles
                 FriendOrFoe = this.FriendOrFoe,
                 Description = this.Description,
                 SoldInGroupsOf = this.SoldInGroupsOf,
+                TechLevel = this.TechLevel,
                 DamageType = this.DamageType,
                 target = this.target
             };

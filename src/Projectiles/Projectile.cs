@@ -107,7 +107,7 @@ namespace PewEngine.Projectiles
 
             if (Enabled)
             {
-                timeSinceLastTrail += context.GameTime.ElapsedGameTime.Milliseconds;
+                timeSinceLastTrail += (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
 
                 if (TrailCluster != null && timeSinceLastTrail > TrailInterval)
                 {
@@ -124,13 +124,16 @@ namespace PewEngine.Projectiles
                 }
             }
 
-            // Lifetime counts even while disabled, but a reset projectile is already inactive, so
-            // another Destroy only sets the flag again.
-            lifetimeDuration += context.GameTime.ElapsedGameTime.Milliseconds;
-
-            if (lifetimeDuration > Lifetime)
+            // Lifetime counts only while enabled, so an idle pooled projectile is not destroyed
+            // again and again.
+            if (Enabled)
             {
-                Destroy();
+                lifetimeDuration += (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
+
+                if (lifetimeDuration > Lifetime)
+                {
+                    Destroy();
+                }
             }
 
             // Reset happens at the end of the update that destroyed the projectile, so it still
@@ -218,11 +221,11 @@ namespace PewEngine.Projectiles
             clone.DamageType = DamageType;
             clone.Lifetime = Lifetime;
             clone.lifetimeDuration = lifetimeDuration;
-            clone.ExplosionCluster = ExplosionCluster.Clone() as ActorCluster;
-            clone.TrailCluster = TrailCluster.Clone() as ActorCluster;
+            clone.ExplosionCluster = ExplosionCluster?.Clone() as ActorCluster;
+            clone.TrailCluster = TrailCluster?.Clone() as ActorCluster;
             clone.TrailInterval = TrailInterval;
             clone.timeSinceLastTrail = timeSinceLastTrail;
-            clone.Sound = Sound.Clone() as Asset<Sound>;
+            clone.Sound = Sound?.Clone() as Asset<Sound>;
             return clone;
         }
     }

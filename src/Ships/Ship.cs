@@ -641,7 +641,7 @@ namespace PewEngine.Ships
                 // Time check for jump calculation.
                 if (jumpCountdown > 0)
                 {
-                    jumpCountdown -= context.GameTime.ElapsedGameTime.Milliseconds;
+                    jumpCountdown -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
 
                     if (jumpCountdown <= 0)
                     {

@@ -30,9 +30,8 @@ namespace PewEngine.Universe
 
             Angle += 0.01f;
 
-            // Milliseconds is only the millisecond part of the elapsed time, which is fine for
-            // frames under one second. Lifetime is in milliseconds.
-            lifetimeCounter += context.GameTime.ElapsedGameTime.Milliseconds;
+            // Lifetime is in milliseconds.
+            lifetimeCounter += (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
 
             if (lifetimeCounter > Lifetime)
             {

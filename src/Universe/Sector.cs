@@ -87,11 +87,11 @@ namespace PewEngine.Universe
 				int[] map = Galaxy.GalaxyMap;
 
 				//if we're outside gaxaly, return 0 stars
-				if (x >= (pieceWidth * smallSectorSize) ||
+				if (x < 0 || y < 0 ||
+					x >= (pieceWidth * smallSectorSize) ||
 					y >= (pieceWidth * smallSectorSize))
 				{
-					// Coordinates at or past 8192 on either axis hold no stars; negative
-					// coordinates are not caught here and fall to the index clamp below.
+					// Negative coordinates, and those at or past 8192 on either axis, hold no stars.
 					return 0;
 				}
 				
@@ -198,7 +198,7 @@ namespace PewEngine.Universe
 		{
 			int starCount = StarCount();
 			// Valid indices are 0 to starCount - 1.
-			if (index >= starCount)
+			if (index < 0 || index >= starCount)
 			{
 				throw new IndexOutOfRangeException("There's no star system with that index in this sector!");
 			}

@@ -89,7 +89,7 @@ namespace PewEngine.Universe
 							{
 								Type = StarClass.OType,
 								MassMin = 3.58038e+31,
-								MassMax = 2.98365e+37,
+								MassMax = 2.98365e+32,
 								TempMin = 30001,
 								TempMax = 52000,
 								RadiusMin = 4.6e+06,
@@ -161,7 +161,7 @@ namespace PewEngine.Universe
 							{
 								Type = StarClass.MType,
 								MassMin = 5.9673e+29,
-								MassMax = 1.59128e+31,
+								MassMax = 1.59128e+30,
 								TempMin = 2500,
 								TempMax = 3500,
 								RadiusMin = 348000d,

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using PewEngine.AI;
+using PewEngine.AI.Condition;
 using PewEngine.Projectiles;
 using PewEngine.Ships;
 using PewEngine.Universe.Economy;
+using Ralvero.Common.AI;
 using Xunit;
 
 namespace PewEngine.Tests
@@ -36,6 +40,21 @@ namespace PewEngine.Tests
         }
 
         [Fact]
+        public void PirateFacingStraightDownFiresAtAShipJustPastThatBearing()
+        {
+            var level = World.NewLevel();
+            var pirate = Pirate("Pirate", new Vector2(0, -3000));
+            World.NewShip("Victim", new Vector2(-15, -2700));
+            pirate.RotationSpeed = 0.001f;
+            pirate.Angle = MathHelper.Pi - 0.05f;
+
+            level.Update(World.Tick(500));
+            level.Update(World.Tick());
+
+            Assert.Same(pirate, Assert.Single(level.ProjectilePool.GetEnabledActors<Projectile>()).ParentWeapon.ParentMount.ParentShip);
+        }
+
+        [Fact]
         public void PirateHoldsFireOutOfRangeOrNearDeathAndCollectsLootWhenNoShipIsNear()
         {
             var level = World.NewLevel();
@@ -57,6 +76,25 @@ namespace PewEngine.Tests
 
             Assert.InRange(Vector2.Distance(distant.Position, target.Position), 450, 900);
             Assert.Equal(1, looter.GetGoodsCargoAmount(World.Ore));
+        }
+
+        [Fact]
+        public void NearDeathPirateTriesItsRepairAndEscapeBranch()
+        {
+            World.NewLevel();
+            var dying = World.NewShip("Dying", new Vector2(0, -3000));
+            dying.HullRemaining = 10;
+            var root = AIGenerator.CreatePirateAI(dying);
+
+            root.Run(World.Tick());
+
+            // The branch looked for a hull repair system, and the ship has none.
+            Assert.Equal(NodeState.Failure, Nodes(root).OfType<IsAutoHullRepairInstalledCondition>().Single().Status);
+        }
+
+        private static IEnumerable<BehaviorNode> Nodes(BehaviorNode node)
+        {
+            return new[] { node }.Concat((node as Selector)?.ChildNodes.SelectMany(Nodes) ?? Enumerable.Empty<BehaviorNode>());
         }
 
         private static Ship Pirate(string name, Vector2 position)

@@ -192,6 +192,10 @@ namespace PewEngine.Tests
             Assert.Equal(new[] { "X", "Y" }, ClosestShips(level, scanner));
             jammer.Range = 1500;
             Assert.Equal(new[] { "X" }, ClosestShips(level, scanner));
+
+            // The jamming ship's own scanner is not scrambled by its jammer.
+            World.NewShip("Z", new Vector2(4100, -3000));
+            Assert.Equal(new[] { "A" }, ClosestShips(level, jamming.Computer.GetInstalledSoftwareOfType<Scanner>()[0]));
         }
 
         [Fact]

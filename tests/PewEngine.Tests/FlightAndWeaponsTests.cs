@@ -52,6 +52,11 @@ namespace PewEngine.Tests
             var level = World.NewLevel();
             var ship = World.NewShip("A", new Vector2(0, -3000));
             var generator = ship.GetActiveModules<Generator>()[0];
+            // An idle shot in the pool neither counts down its lifetime nor goes off.
+            var idle = level.ProjectilePool.GetFirstAvailableActor<Projectile>("Laser");
+            idle.Update(World.Tick(600));
+            idle.Update(World.Tick(600));
+            Assert.Empty(level.EffectsPool.GetEnabledActors<ReusableAnimatedActor>());
             level.Update(World.Tick(200));
 
             ship.FirePrimaryWeapons();

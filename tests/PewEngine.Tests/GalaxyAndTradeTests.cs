@@ -41,6 +41,9 @@ namespace PewEngine.Tests
             });
             Assert.All(systems, s => Assert.True(new Rectangle(10000, 10000, 1000, 1000).Contains(s.Position)));
             Assert.Contains(systems, s => s.Star.Satellites.Any(p => p.Satellites.Count > 0));
+            var dwarfs = systems.Where(s => s.Star.Type == StarClass.MType).ToList();
+            Assert.NotEmpty(dwarfs);
+            Assert.All(dwarfs, s => Assert.True(s.Star.Mass < StarClassification.GetStarTypeClassification(StarClass.KType).MassMax));
         }
 
         [Fact]

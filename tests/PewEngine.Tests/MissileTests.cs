@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using PewEngine.Modules.Weapons;
 using PewEngine.Projectiles;
@@ -59,6 +60,28 @@ namespace PewEngine.Tests
             Assert.Equal(70, near.HullRemaining);
             Assert.Equal(100, far.HullRemaining);
             Assert.Equal(100, launcher.HullRemaining);
+        }
+
+        [Fact]
+        public void AntiRadiationMissileWithoutFriendOrFoeSkipsSilentShipsOutsideItsRange()
+        {
+            var missile = World.Missile<AntiRadiationMissile>("ARM");
+            missile.Range = 30;
+            var level = World.NewLevel(missile);
+            var near = World.NewShip("Near", new Vector2(300, -3000));
+            var quiet = World.NewShip("Quiet", new Vector2(-200, -3000));
+            var launcher = World.NewShip("Launcher", new Vector2(0, -3000), 0, missile);
+            foreach (var silent in new[] { quiet, launcher })
+            {
+                silent.Computer.GetInstalledSoftware().ToList().ForEach(silent.Computer.UninstallSoftware);
+            }
+
+            launcher.GetActiveModules<AmmoWeapon>()[0].LoadAmmo(missile);
+            level.Update(World.Tick(500));
+            launcher.FireSecondaryWeapons();
+            FlyUntil(level, () => near.HullRemaining < 100 || quiet.HullRemaining < 100 || launcher.HullRemaining < 100);
+
+            Assert.Equal(new[] { 70f, 100f, 100f }, new[] { near.HullRemaining, quiet.HullRemaining, launcher.HullRemaining });
         }
 
         [Fact]

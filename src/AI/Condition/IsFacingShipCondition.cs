@@ -34,9 +34,8 @@ namespace PewEngine.AI.Condition
                 // straight above gives 0 and one to the right gives pi/2.
                 var angleToShip = (float)System.Math.Atan2(ship.Position.X - this.parent.Position.X, this.parent.Position.Y - ship.Position.Y);
                 var angleWrapped = MathHelper.WrapAngle(parent.Angle);
-                // There is no wrap across plus or minus pi, so headings of 3.1 and -3.1 differ by
-                // 6.2 here and fail the check.
-                var angleDifference = System.Math.Abs(angleWrapped - angleToShip);
+                // The difference is wrapped too, so headings of 3.1 and -3.1 differ by about 0.08.
+                var angleDifference = System.Math.Abs(MathHelper.WrapAngle(angleWrapped - angleToShip));
 
                 if (angleDifference < 0.2)
                 {

@@ -60,8 +60,9 @@ namespace PewEngine.Modules.Engines
         {
             base.Update(context);
 
-            // An unmounted engine keeps its last sprite placement but still updates its heat.
-            if (this.ParentMount != null && this.ParentMount.ParentShip != null)
+            // An unmounted engine keeps its last sprite placement, and one without a thrust sprite
+            // has none to place; both still update their heat.
+            if (this.ParentMount != null && this.ParentMount.ParentShip != null && this.ThrustSprite != null)
             {
                 this.ThrustSprite.AssetContainer.Rotation = this.ParentMount.ParentShip.Angle;
                 this.ThrustSprite.AssetContainer.Position = this.ParentMount.ParentShip.Position;
@@ -94,7 +95,7 @@ namespace PewEngine.Modules.Engines
                            ParallaxLayer = this.ParallaxLayer,
                            Position = this.Position,
                            Visible = this.Visible,
-                           ThrustSprite = this.ThrustSprite.Clone() as Asset<Sprite>,
+                           ThrustSprite = this.ThrustSprite?.Clone() as Asset<Sprite>,
                            Heat = this.Heat.Clone() as HeatSignature,
                            Description = this.Description
                        };

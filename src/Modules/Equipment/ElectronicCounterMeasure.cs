@@ -75,7 +75,7 @@ namespace PewEngine.Modules.Equipment
             {
                 // Counts down by frame time in milliseconds and may end below zero, which still
                 // counts as ready.
-                cooldownCounter -= context.GameTime.ElapsedGameTime.Milliseconds;
+                cooldownCounter -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
             }
         }
 

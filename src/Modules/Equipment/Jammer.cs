@@ -61,7 +61,7 @@ namespace PewEngine.Modules.Equipment
             // is active for roughly Lifetime plus one frame.
             if (lifetimeCounter > 0)
             {
-                lifetimeCounter -= context.GameTime.ElapsedGameTime.Milliseconds;
+                lifetimeCounter -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
             }
             else
             {
@@ -72,7 +72,7 @@ namespace PewEngine.Modules.Equipment
             // than Lifetime allows reactivation while still active.
             if (cooldownCounter > 0)
             {
-                cooldownCounter -= context.GameTime.ElapsedGameTime.Milliseconds;
+                cooldownCounter -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
             }
         }
 

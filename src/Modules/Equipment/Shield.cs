@@ -111,7 +111,7 @@ namespace PewEngine.Modules.Equipment
                 else if (this.cooldownCounter > 0)
                 {
                     // Counts down in whole milliseconds of frame time, matching CoolDown's units.
-                    this.cooldownCounter -= context.GameTime.ElapsedGameTime.Milliseconds;
+                    this.cooldownCounter -= (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
                 }
             }
         }

@@ -111,13 +111,13 @@ namespace PewEngine.Modules.Weapons
         /// Tries to load ammo
         /// </summary>
         /// <param name="ammo">The desired ammo type to load</param>
-        /// <returns>True if the ammo was allowable and the weapon wasn't previously loaded with
-        /// another ammo type</returns>
+        /// <returns>True if the ammo was allowable, the weapon wasn't previously loaded with
+        /// another ammo type and it had room for another round</returns>
         public bool LoadAmmo(AmmoProjectile ammo)
         {
             if (AllowableAmmoTypes.Contains(ammo.Name))
             {
-                if (loadedAmmoType == null || loadedAmmoType.Name == ammo.Name)
+                if ((loadedAmmoType == null || loadedAmmoType.Name == ammo.Name) && AmmoAvailable > 0)
                 {
                     loadedAmmoType = ammo;
                     ammoAmount++;
@@ -149,7 +149,7 @@ namespace PewEngine.Modules.Weapons
                 clone.Projectile.Add(p.Clone() as Asset<Projectile>);
             }
 
-            clone.Sound = Sound.Clone() as Asset<Sound>;
+            clone.Sound = Sound?.Clone() as Asset<Sound>;
             clone.loadedAmmoType = loadedAmmoType;
             clone.ammoAmount = ammoAmount;
             clone.AmmoCapacity = AmmoCapacity;

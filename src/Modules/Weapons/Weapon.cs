@@ -114,7 +114,7 @@ namespace PewEngine.Modules.Weapons
                 base.Update(context);
                 // Time since the last shot only advances while enabled, so a disabled weapon does
                 // not build up readiness.
-                lastShotElapsedTime += context.GameTime.ElapsedGameTime.Milliseconds;
+                lastShotElapsedTime += (int)context.GameTime.ElapsedGameTime.TotalMilliseconds;
                 Heat.Update(context);
             }
         }
@@ -144,7 +144,7 @@ namespace PewEngine.Modules.Weapons
                 clone.Projectile.Add(p.Clone() as Asset<Projectile>);
             }
 
-            clone.Sound = Sound.Clone() as Asset<Sound>;
+            clone.Sound = Sound?.Clone() as Asset<Sound>;
             clone.Heat = Heat.Clone() as HeatSignature;
             clone.Description = Description;
             return clone;
