@@ -838,12 +838,6 @@ namespace PewEngine.Ships
             {
                 MountPoint mp = mount.Clone() as MountPoint;
                 mp.ParentShip = target;
-
-                if (mp.Module != null)
-                {
-                    mp.Module.ParentMount = mp;
-                }
-
                 target.MountPoints.Add(mp);
             }
 

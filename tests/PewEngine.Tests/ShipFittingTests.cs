@@ -112,6 +112,7 @@ namespace PewEngine.Tests
             ship.MountPoints[6].InstallModule(new Jammer { Name = "Jammer", Sprites = World.Sprite(4), Sound = World.Sound(), Lifetime = 1000, PowerRequired = 25 });
             World.Mount(ship, Slot.Equipment, new ElectronicCounterMeasure { Name = "ECM", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 10 });
             World.Mount(ship, Slot.Equipment, new CoolingSystem<Engine> { Name = "Cooler", Sprites = World.Sprite(4), Sound = World.Sound(), PowerRequired = 30 });
+
             // Optional parts left out: the gun and its shot have no sound or clusters, the engine no flame.
             var gun = ship.GetActiveModules<Weapon>()[0];
             var shot = gun.Projectile[0].AssetContainer;
