@@ -43,14 +43,14 @@ namespace PewEngine.AI
             lootAI.ChildNodes.Add(new NavigateTowardsClosestLootAction(parentShip));
             #endregion
 
-            #region looting
-            SequenceSelector lootingAI = new SequenceSelector();
-            lootingAI.ChildNodes.Add(new IsShipNearDeathCondition(parentShip));
+            #region near death
+            SequenceSelector nearDeathAI = new SequenceSelector();
+            nearDeathAI.ChildNodes.Add(new IsShipNearDeathCondition(parentShip));
 
             // Repair and escape run side by side under a concurrent selector while the ship is
             // near death.
             ConcurrentSelector pirateDuringDeath = new ConcurrentSelector();
-            lootingAI.ChildNodes.Add(pirateDuringDeath);
+            nearDeathAI.ChildNodes.Add(pirateDuringDeath);
 
             SequenceSelector fireRedAlert = new SequenceSelector();
             pirateDuringDeath.ChildNodes.Add(fireRedAlert);
@@ -80,7 +80,7 @@ namespace PewEngine.AI
             exploreCore.ChildNodes.Add(exploreNearPlanet);
             #endregion
 
-            root.ChildNodes.Add(lootingAI);
+            root.ChildNodes.Add(nearDeathAI);
             root.ChildNodes.Add(main);
             root.ChildNodes.Add(exploreCore);
 

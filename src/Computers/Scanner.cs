@@ -267,8 +267,8 @@ namespace PewEngine.Computers
         private bool CheckForJamming()
         {
             //look for active jammers in range
-            var ship = Galaxy.Level.ShipPool.GetEnabledActors<Ship>().FindAll(ships => ships != ParentComputer.ParentShip && ships.MountPoints.Any(mount => mount.IsOccupied && mount.Module is Jammer && mount.Module.Enabled))
-                                             .OrderBy(ships => Vector2.DistanceSquared(ParentComputer.ParentShip.Position, ships.Position))
+            var ship = Galaxy.Level.ShipPool.GetEnabledActors<Ship>().FindAll(other => other != ParentComputer.ParentShip && other.MountPoints.Any(mount => mount.IsOccupied && mount.Module is Jammer && mount.Module.Enabled))
+                                             .OrderBy(other => Vector2.DistanceSquared(ParentComputer.ParentShip.Position, other.Position))
                                              .DefaultIfEmpty(null)
                                              .First();
 

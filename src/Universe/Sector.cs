@@ -153,10 +153,10 @@ namespace PewEngine.Universe
 				int spawnMin = ((total * 4 - total));
 				
 				// Some random number
-				int num = x + (y << 16);
+				int seed = x + (y << 16);
 				// Seeding from the coordinates makes the star count repeatable for the same
 				// sector; y shifted by 16 keeps x and y from overlapping for x below 65536.
-				Random randy = new Random(num);
+				Random randy = new Random(seed);
 				int starCount = randy.Next(spawnMin, spawnMax);
 				
 				// Integer division by 32 scales the drawn value to the final count, so sparse

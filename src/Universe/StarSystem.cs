@@ -268,30 +268,30 @@ namespace PewEngine.Universe
 
 		internal void GenerateAndSetScientificSystemName()
 		{
-			int num = UniqueId;
+			int id = UniqueId;
 			int i = 0;
 			
 			#region Generate a named string (AAAA-0000)
 			// Four base-26 letters from the low part of the id, least significant first, then the
 			// remaining quotient padded to four digits; a large id gives more than four digits.
 			var sb = new StringBuilder("AAAA-", 9);
-			sb[i] = (char)(65 + (num % 26));				//Chars 0-3
+			sb[i] = (char)(65 + (id % 26));				//Chars 0-3
 			i++;
-			num /= 26;
+			id /= 26;
 
-			sb[i] = (char)(65 + (num % 26));
+			sb[i] = (char)(65 + (id % 26));
 			i++;
-			num /= 26;
+			id /= 26;
 
-			sb[i] = (char)(65 + (num % 26));
+			sb[i] = (char)(65 + (id % 26));
 			i++;
-			num /= 26;
+			id /= 26;
 
-			sb[i] = (char)(65 + (num % 26));
+			sb[i] = (char)(65 + (id % 26));
 			i++;
-			num /= 26;
+			id /= 26;
 
-			sb.Append(num.ToString("0000"));				//Chars 5-8
+			sb.Append(id.ToString("0000"));				//Chars 5-8
 			#endregion
 			
 			Star.Name = sb.ToString();
