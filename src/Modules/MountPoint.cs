@@ -113,7 +113,7 @@ namespace PewEngine.Modules
             if (installedModule != null)
             {
                 // The cloned module is re-parented to the new mount.
-                newmp.installedModule = (installedModule as IDeepCloneable).Clone() as Module;
+                newmp.installedModule = installedModule.Clone() as Module;
                 newmp.installedModule.ParentMount = newmp;
             }
 

@@ -843,7 +843,7 @@ namespace PewEngine.Ships
 
             foreach (var software in Computer.GetInstalledSoftware())
             {
-                target.Computer.InstallSoftware(((IDeepCloneable)software).Clone() as Software);
+                target.Computer.InstallSoftware(software.Clone() as Software);
             }
 
             foreach (var goods in Cargo)

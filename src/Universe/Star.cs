@@ -123,7 +123,7 @@ namespace PewEngine.Universe
 				var posDelta = Position - ship.Position; //dist from star to ship
 				// 1 at the star's centre, 0 at half the bounding-box width, and negative beyond
 				// it.
-				float distanceModifier = 1 - ((float)posDelta.LengthSquared() / (float)maxDistance); //0 - 1, weak - strong
+				float distanceModifier = 1 - (posDelta.LengthSquared() / maxDistance); //0 - 1, weak - strong
 				// Cubing the modifier makes damage fall off sharply away from the centre; e.g. a
 				// modifier of 0.5 on 5800 K gives 725.
 				float damage = Temperature * distanceModifier * distanceModifier * distanceModifier; //temperature heavily affects damage
