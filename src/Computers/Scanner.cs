@@ -146,8 +146,7 @@ namespace PewEngine.Computers
             var x = rnd.Next(-1000, 1000);
             var y = rnd.Next(-1000, 1000);
 
-            Vector2 scrambledPosition = new Vector2(x, y) + position;
-            return scrambledPosition;
+            return new Vector2(x, y) + position;
         }
 
         private void UpdateShipsInRange()

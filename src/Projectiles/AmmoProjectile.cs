@@ -54,11 +54,8 @@ namespace PewEngine.Projectiles
             clone.Acceleration = Acceleration;
             clone.Velocity = Velocity;
             clone.MaxSpeed = MaxSpeed;
-            clone.Velocity = Velocity;
-            clone.Acceleration = Acceleration;
             clone.Deceleration = Deceleration;
             clone.Angle = Angle;
-            clone.MaxSpeed = MaxSpeed;
             // originalMaxSpeed is taken from the current MaxSpeed so Reset restores it in pooled
             // copies.
             clone.originalMaxSpeed = MaxSpeed;

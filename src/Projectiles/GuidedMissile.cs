@@ -75,9 +75,7 @@ namespace PewEngine.Projectiles
                 var initialVector = new Microsoft.Xna.Framework.Vector2(0, -1);
                 // Thrust divided by mass gives the acceleration; 1000 thrust on a mass of 4 gives
                 // a length of 250.
-                var vector = Microsoft.Xna.Framework.Vector2.Transform(initialVector, rotateByAngle) * (ThrusterPower / Mass);
-
-                Acceleration = vector;
+                Acceleration = Microsoft.Xna.Framework.Vector2.Transform(initialVector, rotateByAngle) * (ThrusterPower / Mass);
             }
         }
 

@@ -91,8 +91,7 @@ namespace PewEngine.Projectiles
 
             // Local forward is negative Y; thrust is scaled by ThrusterPower divided by Mass.
             Vector2 tmpThrust = new Vector2(0, -1f);
-            Vector2 tmpAcceleration = Vector2.Transform(tmpThrust, rotationMatrix) * (ThrusterPower / Mass);
-            Acceleration = tmpAcceleration;
+            Acceleration = Vector2.Transform(tmpThrust, rotationMatrix) * (ThrusterPower / Mass);
 
             Sprites.AssetContainer.Position = Position;
             Sprites.AssetContainer.Rotation = Angle;
@@ -206,11 +205,8 @@ namespace PewEngine.Projectiles
             clone.Acceleration = Acceleration;
             clone.Velocity = Velocity;
             clone.MaxSpeed = MaxSpeed;
-            clone.Velocity = Velocity;
-            clone.Acceleration = Acceleration;
             clone.Deceleration = Deceleration;
             clone.Angle = Angle;
-            clone.MaxSpeed = MaxSpeed;
             // The clone's current MaxSpeed becomes the value Reset restores.
             clone.originalMaxSpeed = MaxSpeed;
             clone.RotationSpeed = RotationSpeed;

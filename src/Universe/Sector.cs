@@ -163,9 +163,8 @@ namespace PewEngine.Universe
 				// regions round down to zero systems.
 				return starCount / 32;
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				string message = e.Message;
 				// Any failure, including a read past the density map, is reported as an empty
 				// sector.
 				return 0;

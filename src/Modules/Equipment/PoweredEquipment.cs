@@ -17,9 +17,7 @@ namespace PewEngine.Modules.Equipment
         /// </summary>
         protected internal Generator GetAvailableGenerator()
         {
-            var availableGenerator = this.ParentMount.ParentShip.GetActiveModules<Generator>().DefaultIfEmpty(null).FirstOrDefault(gen => gen != null && gen.PowerAvailable >= this.PowerRequired);
-
-            return availableGenerator;
+            return this.ParentMount.ParentShip.GetActiveModules<Generator>().DefaultIfEmpty(null).FirstOrDefault(gen => gen != null && gen.PowerAvailable >= this.PowerRequired);
         }
 
         protected internal Generator GetAvailableGenerator(UpdateContext context)
@@ -28,9 +26,7 @@ namespace PewEngine.Modules.Equipment
             // 0.16 available.
             float powerRequirement = this.PowerRequired*(float)context.GameTime.ElapsedGameTime.TotalSeconds;
 
-            var availableGenerator = this.ParentMount.ParentShip.GetActiveModules<Generator>().DefaultIfEmpty(null).FirstOrDefault(gen => gen != null && gen.PowerAvailable >= powerRequirement);
-
-            return availableGenerator;
+            return this.ParentMount.ParentShip.GetActiveModules<Generator>().DefaultIfEmpty(null).FirstOrDefault(gen => gen != null && gen.PowerAvailable >= powerRequirement);
         }
     }
 }
