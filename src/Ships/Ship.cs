@@ -14,7 +14,6 @@ using PewEngine.Modules.Weapons;
 using PewEngine.Projectiles;
 using PewEngine.Universe;
 using PewEngine.Universe.Economy;
-using Rectangle = Microsoft.Xna.Framework.Rectangle;
 
 namespace PewEngine.Ships
 {
